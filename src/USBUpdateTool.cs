@@ -1159,7 +1159,7 @@ namespace UpdateTool
                         case DeviceId.DSub1:
                             return FtpFirmware.BelrevioEGC1001;
                         case DeviceId.DSub3:
-                            return FtpFirmware.BelrevioEGC1001;
+                            return FtpFirmware.BelrevioEGC3001;
                     }
                     break;
 

@@ -3,7 +3,7 @@
  * and parses them only when the port is opened. Initialize stores the settings and attaches the
  * receive handler, and OpenPort applies them; WriteData opens the port itself if needed. Reception
  * is polled: the DataReceived handler only sets _readyToRead, and ReadData or ReadParameterData
- * busy-wait on that flag until a timeout. They then read what has arrived and call themselves
+ * busy-wait on that flag or on buffered bytes until a timeout. They then read what has arrived and call themselves
  * again, keeping the partial text in _msgTemp, until the expected line end appears. Written text
  * and completed ReadData replies go to the file log.
  */
@@ -53,8 +53,8 @@ namespace UpdateTool.Communication
     //Temp holder for incoming data
     private string _msgTemp = string.Empty;
     /// <summary>
-    /// Set from the port's event thread by comPort_DataReceived and cleared by the read methods; it
-    /// is the only signal ReadData waits on.
+    /// Set from the port's event thread by comPort_DataReceived and cleared by the read methods;
+    /// the read methods also stop waiting when bytes are buffered without it.
     /// </summary>
     private bool _readyToRead = false;
 
@@ -323,16 +323,16 @@ namespace UpdateTool.Communication
       // The timeout is chosen from the last entry of cmdList, so the list needs at least one
       // entry, or indexing throws; e.g. a last entry of Commands.BLE allows 20 s.
       TimeSpan dtTimeout = DefineTimeout(cmdList[cmdList.Count - 1]);
-      // Spins without sleeping, blocking the calling thread until the handler sets the flag or the
-      // time runs out.
+      // Spins without sleeping, blocking the calling thread until the handler sets the flag, bytes
+      // are buffered or the time runs out.
       do
       {
         // nothing.
       }
-      while (!_readyToRead && ((System.DateTime.Now - dtStart) < dtTimeout));
+      while (!_readyToRead && comPort.BytesToRead == 0 && ((System.DateTime.Now - dtStart) < dtTimeout));
 
       // The exception names the last command so the log shows which request got no answer.
-      if (!_readyToRead)
+      if ((!_readyToRead) && (comPort.BytesToRead == 0))
         throw new System.TimeoutException(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Timeout while waiting for an answer of the ctrl. Request: {0}", cmdList[cmdList.Count - 1]));
       if (!comPort.IsOpen)
         throw new CommunicationException("No COM Port is connected !");

@@ -326,7 +326,7 @@ namespace UpdateTool.Communication
 
                 switch (cmdToSend)
                 {
-                    case Commands.BlvCrLfCommand:
+                    case Commands.BLV:
                     {
                         if (!CheckResponse(ComCommunication.ReadData(CmdList), out msg))
                         {
@@ -334,7 +334,7 @@ namespace UpdateTool.Communication
                         }
                         return;
                     }
-                    case Commands.EnqCommand:
+                    case Commands.ENQ:
                     {
                         // An ENQ right after BLI is written at the old rate, but the port is
                         // reopened at 1000000 before the reply is read.
@@ -349,10 +349,10 @@ namespace UpdateTool.Communication
                         }
                         return;
                     }
-                    case Commands.BliCrLfCommand:
-                    case Commands.BleCrLfCommand:
-                    case Commands.BldCrLfCommand:
-                    case Commands.EnxCrLfCommand:
+                    case Commands.BLI:
+                    case Commands.BLE:
+                    case Commands.BLD:
+                    case Commands.ENX:
                     {
                         if (!CheckResponse(ComCommunication.ReadData(CmdList), out msg))
                         {
@@ -410,13 +410,13 @@ namespace UpdateTool.Communication
 
             switch (CmdList[CmdList.Count - 1])
             {
-                case Commands.BlvCrLfCommand:
+                case Commands.BLV:
                     if (answer.Contains(ACK))
                     {
                         return true;
                     }
                     break;
-                case Commands.BliCrLfCommand:
+                case Commands.BLI:
                 {
                     if (answer.Equals(ACK))
                     {
@@ -430,8 +430,8 @@ namespace UpdateTool.Communication
                     msg = CommunicationManagerBase.SetUnexpectedResponseMessage(CmdList[CmdList.Count - 1], answer);
                     return false;
                 }
-                case Commands.BldCrLfCommand:
-                case Commands.EnxCrLfCommand:
+                case Commands.BLD:
+                case Commands.ENX:
                 {
                     if (answer == ACK)
                     {
@@ -440,7 +440,7 @@ namespace UpdateTool.Communication
                     msg = CommunicationManagerBase.SetUnexpectedResponseMessage(CmdList[CmdList.Count - 1], answer);
                     return false;
                 }
-                case Commands.EnqCommand:
+                case Commands.ENQ:
                 {
                     if (CmdList[CmdList.Count - 2].Equals(Commands.BlvCrLfCommand))
                     {
@@ -458,7 +458,7 @@ namespace UpdateTool.Communication
                     msg = CommunicationManagerBase.SetUnexpectedResponseMessage(CmdList[CmdList.Count - 1], answer); 
                     return false;
                 }
-                case Commands.BleCrLfCommand:
+                case Commands.BLE:
                 {
                     if (answer == ACK)
                     {

@@ -269,6 +269,7 @@ namespace UpdateTool.Extension
       this._buttonEnqCommand.TabIndex = 2;
       this._buttonEnqCommand.Text = "ENQ<CR><LF>";
       this._buttonEnqCommand.UseVisualStyleBackColor = true;
+      this._buttonEnqCommand.Click += new EventHandler(this._buttonEnqCommand_Click);
       // 
       // _buttonBliCommand
       // 
@@ -278,6 +279,7 @@ namespace UpdateTool.Extension
       this._buttonBliCommand.TabIndex = 1;
       this._buttonBliCommand.Text = "BLI<CR><LF>";
       this._buttonBliCommand.UseVisualStyleBackColor = true;
+      this._buttonBliCommand.Click += new EventHandler(this._buttonBliCommand_Click);
       // 
       // _buttonBlvCommand
       // 
