@@ -268,7 +268,8 @@ namespace UpdateTool
 
         private void ResetStatusStrip()
         {
-            _statusStripFwUpdate.BackColor = Color.Transparent;
+            // The form's own colour looks the same as Transparent, and Mono paints Transparent black.
+            _statusStripFwUpdate.BackColor = SystemColors.Control;
             _toolStripStatusLabel.Text = string.Empty;
         }
 
