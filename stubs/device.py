@@ -17,7 +17,6 @@ error code 1; a line "firmware;<x>" must name its firmware version, else error c
 import argparse
 import os
 import re
-import sys
 import time
 
 ACK = b"\x06\r\n"
