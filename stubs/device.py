@@ -9,7 +9,8 @@ State it keeps: the mode (APP, or BOOT after BLI), the firmware version and imag
 its parameter lines. A flash (BLE, BLD blocks, ENX + descriptor) is checked: the checksum and
 payload length in the descriptor must match the S3 records received, else NAK. After a good
 flash the device returns to APP mode with the firmware version taken from the first text
-"V<digits>.<digits>" in the image's data bytes (the version stays when the image has none).
+"V<digits>.<digits>" in the image's data bytes (the version stays when the image has none), and
+its parameter line "firmware;<x>" follows it.
 
 Parameter upload check: a line "device;<x>" must name this device's line (--device-line), else
 error code 1; a line "firmware;<x>" must name its firmware version, else error code 2.
@@ -173,6 +174,8 @@ class Device:
             found = re.search(rb"V(\d+\.\d+)", data)
             if found:
                 self.firmware = found.group(1).decode("ascii")
+                self.params = [("firmware;" + self.firmware) if line.startswith("firmware;") else line
+                               for line in self.params]
             self.mode = "APP"
             out(ACK)
 
