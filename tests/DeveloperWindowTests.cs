@@ -1,4 +1,3 @@
-using System.IO;
 using System.Windows.Forms;
 using UpdateTool.Extension;
 using Xunit;
@@ -16,7 +15,7 @@ namespace UpdateTool.Tests
         [Fact]
         public void Each_command_shows_the_device_reply()
         {
-            string image = Path.Combine(DeviceStandIn.Root, "stubs/ftp/Firmware/TPG36x/V1.25/TPG36x_V1.25.s19");
+            string image = DeviceStandIn.SampleImage;
             using (new DeviceStandIn())
             using (var window = new DeveloperExtension())
             {

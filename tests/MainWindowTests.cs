@@ -56,8 +56,6 @@ namespace UpdateTool.Tests
 
     public class FirmwareTests
     {
-        private static readonly string Image = Path.Combine(DeviceStandIn.Root, "stubs/ftp/Firmware/TPG36x/V1.25/TPG36x_V1.25.s19");
-
         private static void UpdateFromFile(USBUpdateTool window, string file)
         {
             Ui.Get<TextBox>(window, "_textBoxLoadFromFile").Text = file;
@@ -74,7 +72,7 @@ namespace UpdateTool.Tests
                 int progress = 0;
                 Ui.Get<System.ComponentModel.BackgroundWorker>(window, "_bw").ProgressChanged += (s, e) => progress = System.Math.Max(progress, e.ProgressPercentage);
 
-                UpdateFromFile(window, Image);
+                UpdateFromFile(window, DeviceStandIn.SampleImage);
 
                 Assert.Equal("1.25", Ui.Get<Label>(window, "_labelNewFirmwareVersion").Text);
                 Assert.Equal("Firmware successfully updated !", Ui.Status(window));
@@ -89,7 +87,7 @@ namespace UpdateTool.Tests
             using (new DeviceStandIn("--nak-checksum"))
             using (var window = Ui.ConnectedWindow())
             {
-                UpdateFromFile(window, Image);
+                UpdateFromFile(window, DeviceStandIn.SampleImage);
 
                 Assert.Equal("ERROR: Update failed !", Ui.Status(window));
             }

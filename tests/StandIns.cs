@@ -19,6 +19,7 @@ namespace UpdateTool.Tests
     {
         public const string Port = "/dev/ttyUSB7";
         public static readonly string Root = FindRoot();
+        public static readonly string SampleImage = Path.Combine(Root, "stubs/ftp/Firmware/TPG36x/V1.25/TPG36x_V1.25.s19");
         private readonly Process _socat;
 
         public DeviceStandIn(params string[] args)
@@ -78,11 +79,6 @@ namespace UpdateTool.Tests
         public static void Set(object window, string field, object value)
         {
             window.GetType().GetField(field, Private).SetValue(window, value);
-        }
-
-        public static void Call(object window, string method)
-        {
-            window.GetType().GetMethod(method, Private).Invoke(window, new object[] { null, null });
         }
 
         /// <summary>Raises the button's Click event, as a user's click does.</summary>
