@@ -3,7 +3,9 @@
 
 It runs on the far end of a pseudo-terminal pair made by socat and talks over stdin/stdout:
   socat PTY,link=/dev/ttyUSB0,raw,echo=0 EXEC:"/usr/bin/python3 stubs/device.py"
-It answers at every baud rate, since a pty carries no line speed.
+It answers at every baud rate, since a pty carries no line speed. As the device's USB serial link
+sends in packets, its replies are held until its input has been quiet for 20 ms and then go out in
+one piece: the replies to two commands written back to back arrive together.
 
 State it keeps: the mode (APP, or BOOT after BLI), the firmware version and image it holds, and
 its parameter lines. A flash (BLE, BLD blocks, ENX + descriptor) is checked: the checksum and
@@ -18,10 +20,12 @@ error code 1; a line "firmware;<x>" must name its firmware version, else error c
 import argparse
 import os
 import re
+import select
 import time
 
 ACK = b"\x06\r\n"
 NAK = b"\x15\r\n"
+QUIET = 0.02  # seconds of quiet input before the held replies are written
 
 
 def parse_args():
@@ -200,10 +204,16 @@ class Device:
 def main():
     device = Device(parse_args())
 
+    held = []
+
     def out(data):
-        os.write(1, data)
+        held.append(data)
 
     while True:
+        if held and not select.select([0], [], [], QUIET)[0]:
+            os.write(1, b"".join(held))
+            del held[:]
+            continue
         data = os.read(0, 4096)
         if not data:
             break
