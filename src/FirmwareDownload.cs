@@ -81,9 +81,9 @@ namespace UpdateTool
                     while (!sRecordReader.EndOfStream)
                     {
                         char[] charBeffer = new char[1024];
-                        sRecordReader.ReadBlock(charBeffer, 0, 1024);
+                        int count = sRecordReader.ReadBlock(charBeffer, 0, 1024);
 
-                        byte[] test = new byte[1024];
+                        byte[] test = new byte[count];
                         for (int i = 0; i < test.Length; i++)
                         {
                             test[i] = Convert.ToByte(charBeffer[i]);

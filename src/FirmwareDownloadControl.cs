@@ -228,11 +228,11 @@ namespace UpdateTool
                 FtpWebRequest request = (FtpWebRequest)WebRequest.Create(ftpImage.AbsolutePath);
                 request.Method = WebRequestMethods.Ftp.DownloadFile;
                 request.Credentials = new NetworkCredential(ftpSetting.User, ftpSetting.Password);
-                FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-                Stream stream = response.GetResponseStream();
-                _firmwareDownload.Parse(stream);
-
-                response.Close();
+                using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
+                {
+                    Stream stream = response.GetResponseStream();
+                    _firmwareDownload.Parse(stream);
+                }
             }
             catch (Exception ex)
             {

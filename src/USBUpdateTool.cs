@@ -155,15 +155,15 @@ namespace UpdateTool
         #region Download Evenst
 
         /// <summary>
-        /// Starts a firmware update. It needs either a parsed local file or a selected server
-        /// entry; otherwise it shows an error and leaves the buttons unchanged. For the server
-        /// source the chosen image is fetched and parsed on the UI thread before the flash worker
-        /// starts.
+        /// Starts a firmware update. It needs a parsed local file for the disk source or a selected
+        /// server entry for the server source; otherwise it shows an error and leaves the buttons
+        /// unchanged. For the server source the chosen image is fetched and parsed on the UI thread
+        /// before the flash worker starts, and a failed fetch starts no flash.
         /// </summary>
         private void _buttonFwUpdate_Click(object sender, EventArgs e)
         {
             if (!_imageFileParsed
-                && _listBoxLoadFromServer.SelectedItem == null)
+                && (_radioButtonLoadFromDisk.Checked || _listBoxLoadFromServer.SelectedItem == null))
             {
                 SetErrorMessage(string.Format(
                     CultureInfo.InvariantCulture,
@@ -176,9 +176,9 @@ namespace UpdateTool
             DisableSelectConnectButtons();
             ResetStatusStrip();
 
-            if (_radioButtonLoadFromServer.Checked)
+            if (_radioButtonLoadFromServer.Checked && !LoadAndParseFtp())
             {
-                LoadAndParseFtp();
+                return;
             }
 
             // A click while a flash is still running starts nothing new.
@@ -191,10 +191,10 @@ namespace UpdateTool
         /// <summary>
         /// Sets the new-version label from the selected entry name, then looks in _ftpImages for
         /// entries with that name and has FirmwareDownloadControl fetch and parse each match
-        /// through _ftpSetting. A CommunicationException shows a server error and re-enables the
-        /// buttons.
+        /// through _ftpSetting. A CommunicationException shows a server error, re-enables the
+        /// buttons and returns false, so no flash starts.
         /// </summary>
-        private void LoadAndParseFtp()
+        private bool LoadAndParseFtp()
         {
             UpdateLabelNewFwVersion(_listBoxLoadFromServer.SelectedItem.ToString());
             try
@@ -214,7 +214,9 @@ namespace UpdateTool
                         "Server communication error !"));
 
                 EnableSelectConnectButtons();
+                return false;
             }
+            return true;
         }
 
         /// <summary>
@@ -268,6 +270,11 @@ namespace UpdateTool
 
         private void ResetStatusStrip()
         {
+            if (_statusStripFwUpdate.InvokeRequired)
+            {
+                Invoke(new MethodInvoker(ResetStatusStrip));
+                return;
+            }
             // The form's own colour looks the same as Transparent, and Mono paints Transparent black.
             _statusStripFwUpdate.BackColor = SystemColors.Control;
             _toolStripStatusLabel.Text = string.Empty;
@@ -504,6 +511,11 @@ namespace UpdateTool
         {
             if (!_deviceConnected)
             {
+                if (_comboBoxComPorts.SelectedItem == null)
+                {
+                    SetErrorMessage("Please select a COM port first !");
+                    return;
+                }
                 try
                 {
                     FirmwareDownloadControl.ConnectComPort(_comboBoxComPorts.SelectedItem.ToString());
@@ -801,8 +813,12 @@ namespace UpdateTool
             finally
             {
                 // Re-enables the buttons that the server radio button disabled before it started
-                // this worker.
-                EnableSelectConnectButtons();
+                // this worker, unless a flash or parameter job that started meanwhile still needs
+                // them locked.
+                if (!_bw.IsBusy && !_bwParameterHandling.IsBusy)
+                {
+                    EnableSelectConnectButtons();
+                }
             }
         }
 
@@ -895,20 +911,22 @@ namespace UpdateTool
                 return;
             }
 
-            var openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = "Motorola hex files|*.s19";
-
-            if (openFileDialog.ShowDialog() == DialogResult.OK)
+            using (var openFileDialog = new OpenFileDialog())
             {
-                string file = openFileDialog.FileName;
+                openFileDialog.Filter = "Motorola hex files|*.s19";
 
-                FirmwareDownloadControl.ParseSRecordFile(file);
+                if (openFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    string file = openFileDialog.FileName;
 
-                // Assigning the path raises _textBoxLoadFromFile_TextChanged, which opens and
-                // parses the same file again and sets the same flag and label.
-                _textBoxLoadFromFile.Text = file;
-                _imageFileParsed = true;
-                UpdateLabelNewFwVersion(file);
+                    FirmwareDownloadControl.ParseSRecordFile(file);
+
+                    // Assigning the path raises _textBoxLoadFromFile_TextChanged, which opens and
+                    // parses the same file again and sets the same flag and label.
+                    _textBoxLoadFromFile.Text = file;
+                    _imageFileParsed = true;
+                    UpdateLabelNewFwVersion(file);
+                }
             }
         }
 
@@ -1187,12 +1205,17 @@ namespace UpdateTool
         }
 
         /// <summary>
-        /// Replaces _streamPicDevice with the named resource stream and shows the image zoomed in
-        /// the device panel; an unknown name throws NotSupportedException.
+        /// Disposes the previous picture and its stream, replaces _streamPicDevice with the named
+        /// resource stream and shows the image zoomed in the device panel; an unknown name throws
+        /// NotSupportedException.
         /// </summary>
         private void GetResourceStream(string deviceImage)
         {
             var assembly = Assembly.GetExecutingAssembly();
+            if (_panelDeviceTypeImg.BackgroundImage != null)
+                _panelDeviceTypeImg.BackgroundImage.Dispose();
+            if (_streamPicDevice != null)
+                _streamPicDevice.Dispose();
             _streamPicDevice = assembly.GetManifestResourceStream(deviceImage);
 
             if (_streamPicDevice == null)
@@ -1271,13 +1294,19 @@ namespace UpdateTool
         /// </summary>
         private void SetErrorMessage(string msg)
         {
+            if (_statusStripFwUpdate.InvokeRequired)
+            {
+                Invoke(new MethodInvoker(() => SetErrorMessage(msg)));
+                return;
+            }
             // The verbatim pattern matches a real CR LF pair. Backslashes are literal in a .NET
             // replacement string, so each line break becomes the four visible characters \r\n and
             // the message stays on one status line.
             msg = Regex.Replace(msg, @"\r\n", @"\r\n");
 
             _statusStripFwUpdate.ForeColor = Color.FromArgb(221, 0, 59);
-            _statusStripFwUpdate.Font = new Font(Font, FontStyle.Bold);
+            if (!_statusStripFwUpdate.Font.Bold)
+                _statusStripFwUpdate.Font = new Font(Font, FontStyle.Bold);
             ToolStripControlInvoker(string.Format(
                 CultureInfo.InvariantCulture, "ERROR: {0}", msg));
         }
@@ -1288,8 +1317,14 @@ namespace UpdateTool
         /// </summary>
         private void SetSuccessMessage(string msg)
         {
+            if (_statusStripFwUpdate.InvokeRequired)
+            {
+                Invoke(new MethodInvoker(() => SetSuccessMessage(msg)));
+                return;
+            }
             _statusStripFwUpdate.ForeColor = SystemColors.ControlText;
-            _statusStripFwUpdate.Font = new Font(Font, FontStyle.Bold);
+            if (!_statusStripFwUpdate.Font.Bold)
+                _statusStripFwUpdate.Font = new Font(Font, FontStyle.Bold);
             ToolStripControlInvoker(string.Format(
                 CultureInfo.InvariantCulture, "{0}", msg));
         }
@@ -1544,6 +1579,7 @@ namespace UpdateTool
                 graphics.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
                 graphics.FillEllipse(brush, rec);
             }
+            brush.Dispose();
 
         }
         #endregion Download Events

@@ -9,7 +9,8 @@ one piece: the replies to two commands written back to back arrive together.
 
 State it keeps: the mode (APP, or BOOT after BLI), the firmware version and image it holds, and
 its parameter lines. A flash (BLE, BLD blocks, ENX + descriptor) is checked: the checksum and
-payload length in the descriptor must match the S3 records received, else NAK. After a good
+payload length in the descriptor must match the S3 records received, else NAK; a data block that
+holds a NUL byte, which S-record text never has, gets NAK. After a good
 flash the device returns to APP mode with the firmware version taken from the first text
 "V<digits>.<digits>" in the image's data bytes (the version stays when the image has none), and
 its parameter line "firmware;<x>" follows it.
@@ -38,6 +39,7 @@ def parse_args():
     p.add_argument("--device-line", default="TPG361")
     p.add_argument("--params", help="file with the parameter lines the device starts with")
     p.add_argument("--nak-checksum", action="store_true", help="answer NAK to every ENX descriptor")
+    p.add_argument("--nak-enq", action="store_true", help="answer NAK to ENQ in place of the version line")
     return p.parse_args()
 
 
@@ -96,7 +98,7 @@ class Device:
                 time.sleep(0.3)  # the bootloader starts at 1000000 baud
                 out(b"RDY\r\n")
             else:
-                out(self.version_line())
+                out(NAK if self.args.nak_enq else self.version_line())
         elif char == b"\x0e":
             if self.param_in is not None and self.error_code:
                 out(b"%d\n" % self.error_code)
@@ -166,6 +168,9 @@ class Device:
             self.binary = ("data", (chunk[0] << 8) | chunk[1])
             out(ACK)
         elif what == "data":
+            if b"\x00" in chunk:
+                out(NAK)  # a NUL byte is no part of S-record text
+                return
             self.received += chunk
             out(ACK)
         elif what == "descriptor":

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using UpdateTool;
+using UpdateTool.Communication;
 using Xunit;
 
 namespace UpdateTool.Tests
@@ -52,6 +53,28 @@ namespace UpdateTool.Tests
                 Assert.Equal("Connect", Ui.Get<Button>(window, "_buttonConnectComPort").Text);
             }
         }
+
+        [Fact]
+        public void Connect_with_no_port_selected_asks_for_one()
+        {
+            using (var window = new USBUpdateTool())
+            {
+                Ui.Get<ComboBox>(window, "_comboBoxComPorts").SelectedIndex = -1;
+                Ui.Click(window, "_buttonConnectComPort");
+
+                Assert.Equal("ERROR: Please select a COM port first !", Ui.Status(window));
+            }
+        }
+
+        [Fact]
+        public void A_version_reply_without_fields_is_an_unexpected_response()
+        {
+            using (new DeviceStandIn("--nak-enq"))
+            {
+                var error = Assert.Throws<CommunicationException>(() => FirmwareDownloadControl.Instance.ConnectComPort(DeviceStandIn.Port));
+                Assert.StartsWith("Unexpected response: '\u0015\\r\\n'", error.Message);
+            }
+        }
     }
 
     public class FirmwareTests
@@ -82,6 +105,26 @@ namespace UpdateTool.Tests
         }
 
         [Fact]
+        public void Release_notes_fetched_during_a_flash_leave_the_buttons_locked()
+        {
+            using (new DeviceStandIn())
+            using (var window = Ui.ConnectedWindow())
+            {
+                Ui.Get<TextBox>(window, "_textBoxLoadFromFile").Text = DeviceStandIn.SampleImage;
+                Ui.Click(window, "_buttonFwUpdate");
+                Ui.Get<TabControl>(window, "_tabControl").SelectedIndex = 3;
+                Ui.WaitFor(window, "_bwFtpConnection");
+                bool flashing = Ui.Get<System.ComponentModel.BackgroundWorker>(window, "_bw").IsBusy;
+                bool connectEnabled = Ui.Get<Button>(window, "_buttonConnectComPort").Enabled;
+                Ui.WaitFor(window, "_bw");
+
+                Assert.True(flashing);
+                Assert.False(connectEnabled);
+                Assert.Equal("Firmware successfully updated !", Ui.Status(window));
+            }
+        }
+
+        [Fact]
         public void A_checksum_the_device_refuses_fails_the_update()
         {
             using (new DeviceStandIn("--nak-checksum"))
@@ -104,6 +147,12 @@ namespace UpdateTool.Tests
                 UpdateFromFile(window, file);
 
                 Assert.Equal("not loaded", Ui.Get<Label>(window, "_labelNewFirmwareVersion").Text);
+                Assert.Equal("ERROR: Please select the new firmware first !", Ui.Status(window));
+
+                // The release notes fetch also fills the server list, which disk mode does not use.
+                Ui.Get<TabControl>(window, "_tabControl").SelectedIndex = 3;
+                Ui.WaitFor(window, "_bwFtpConnection");
+                UpdateFromFile(window, "");
                 Assert.Equal("ERROR: Please select the new firmware first !", Ui.Status(window));
             }
         }

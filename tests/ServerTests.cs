@@ -31,6 +31,26 @@ namespace UpdateTool.Tests
         }
 
         [Fact]
+        public void A_refused_image_download_shows_a_server_error_and_flashes_nothing()
+        {
+            using (new DeviceStandIn())
+            using (var window = Ui.ConnectedWindow())
+            {
+                Ui.Get<RadioButton>(window, "_radioButtonLoadFromServer").Checked = true;
+                Ui.WaitFor(window, "_bwFtpConnection");
+                Ui.Set(window, "_ftpSetting", new FtpSetting
+                {
+                    Path = "ftp://localhost:2121/Firmware", User = "update", Password = "wrong", FolderDescription = "TPG36x"
+                });
+                Ui.Click(window, "_buttonFwUpdate");
+                Ui.WaitFor(window, "_bw");
+
+                Assert.Equal("ERROR: Server communication error !", Ui.Status(window));
+                Assert.Equal("1.20", Ui.Get<Label>(window, "_labelCurrentFirmwareVersion").Text);
+            }
+        }
+
+        [Fact]
         public void A_server_that_does_not_answer_gives_a_server_error()
         {
             using (new DeviceStandIn())

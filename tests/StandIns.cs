@@ -29,6 +29,7 @@ namespace UpdateTool.Tests
 
         private DeviceStandIn(string command)
         {
+            File.Delete(Port);  // a link left by a killed socat may point to a pty that is gone
             _socat = Process.Start(new ProcessStartInfo("socat",
                 string.Format("PTY,link={0},raw,echo=0 \"EXEC:{1}\"", Port, command))
             {
@@ -106,7 +107,10 @@ namespace UpdateTool.Tests
 
         public static USBUpdateTool ConnectedWindow()
         {
+            // As .NET does under a debugger: a control of a shown window touched from a worker thread throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
             var window = new USBUpdateTool();
+            window.Show();
             Get<ComboBox>(window, "_comboBoxComPorts").SelectedItem = DeviceStandIn.Port;
             Click(window, "_buttonConnectComPort");
             return window;

@@ -349,7 +349,8 @@ namespace UpdateTool.Communication
       {
         _readyToRead = false;
         _msgTemp = inData;
-        inData = ReadData(cmdList);
+        // The inner call logs the whole reply and clears the fields.
+        return ReadData(cmdList);
       }
 
       FileLogger.LogMessageToFile(inData);

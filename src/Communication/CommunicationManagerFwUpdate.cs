@@ -298,11 +298,12 @@ namespace UpdateTool.Communication
 
         /// <summary>
         /// Needed before a fresh probe, because some failure paths of SendBLVTrialAndError leave
-        /// the counter where it stopped.
+        /// the counters where they stopped.
         /// </summary>
         public void ResetBlvCounter()
         {
             _blvCounter = 0;
+            _blvWorkaroundCounter = 0;
         }
 
         #endregion PUBLIC
@@ -508,7 +509,7 @@ namespace UpdateTool.Communication
             }
             string[] firmwareData = answer.Trim().Split(new []{','});
 
-            if (!CheckBootloaderVersion(firmwareData[1], out msg))
+            if (firmwareData.Length < 2 || !CheckBootloaderVersion(firmwareData[1], out msg))
             {
                 msg = CommunicationManagerBase.SetUnexpectedResponseMessage(CmdList[CmdList.Count - 1], answer);
                 return false;

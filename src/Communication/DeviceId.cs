@@ -5,7 +5,6 @@ using System;
 
 namespace UpdateTool.Communication
 {
-    [Flags]
     public enum DeviceId
     {
         Unknown = 0,

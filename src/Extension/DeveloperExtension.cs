@@ -100,11 +100,13 @@ namespace UpdateTool.Extension
     {
       // A new picker opens on every click into the path box; cancelling leaves the previous path
       // unchanged.
-      OpenFileDialog dlg = new OpenFileDialog();
-      dlg.Filter = "Motorola hex files|*.s19";
-      if (dlg.ShowDialog() == DialogResult.OK)
+      using (OpenFileDialog dlg = new OpenFileDialog())
       {
-        _textBoxFilePath.Text = dlg.FileName;
+        dlg.Filter = "Motorola hex files|*.s19";
+        if (dlg.ShowDialog() == DialogResult.OK)
+        {
+          _textBoxFilePath.Text = dlg.FileName;
+        }
       }
     }
     #endregion
