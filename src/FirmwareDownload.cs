@@ -80,17 +80,17 @@ namespace UpdateTool
                 {
                     while (!sRecordReader.EndOfStream)
                     {
-                        char[] charBeffer = new char[1024];
-                        int count = sRecordReader.ReadBlock(charBeffer, 0, 1024);
+                        char[] charBuffer = new char[1024];
+                        int count = sRecordReader.ReadBlock(charBuffer, 0, 1024);
 
-                        byte[] test = new byte[count];
-                        for (int i = 0; i < test.Length; i++)
+                        byte[] block = new byte[count];
+                        for (int i = 0; i < block.Length; i++)
                         {
-                            test[i] = Convert.ToByte(charBeffer[i]);
+                            block[i] = Convert.ToByte(charBuffer[i]);
                         }
-                        byte[] payloadLength = BitConverter.GetBytes((short)test.Length);
+                        byte[] payloadLength = BitConverter.GetBytes((short)block.Length);
                         Array.Reverse(payloadLength, 0, payloadLength.Length);
-                        CommunicationManager.WriteReadData(test, payloadLength);
+                        CommunicationManager.WriteReadData(block, payloadLength);
                     }
                 }
             }
@@ -113,7 +113,7 @@ namespace UpdateTool
             // Cummulate and Send motorola hexadecimals
             //
             int sendedLengthBuffer = 0;
-            int numberOfPackers = 0;
+            int numberOfPackets = 0;
             Double progressFilter = 0;
             UInt32 checksum = 0;
             UInt32 payload = 0;
@@ -148,7 +148,7 @@ namespace UpdateTool
                     //
                     // Calc progress
                     //
-                    numberOfPackers += 1;
+                    numberOfPackets += 1;
                     progressFilter += 100 / (double)(_motorolaHexList.Count / ((double)(1024) / (double)motorolaHex.Serialize().Length));
                     bw.ReportProgress((int)progressFilter);
                 }
@@ -175,7 +175,7 @@ namespace UpdateTool
 
             Array.Copy(buffer, 0, lastPacket, 0, sendedLengthBuffer);
             CommunicationManager.WriteReadData(lastPacket, lastPacketLength);
-            numberOfPackers += 1;
+            numberOfPackets += 1;
             progressFilter += 100 / (double)(_motorolaHexList.Count / ((double)(1024) / (double)lastPacket.Length));
             bw.ReportProgress((int)progressFilter);
 

@@ -120,7 +120,7 @@ namespace UpdateTool
         {
             InitializeComponent();
 
-            SetForm1Style();
+            SetFormStyle();
             InitializeButton();
             SetAvailableComPorts();
             InitializeTitle();
@@ -152,7 +152,7 @@ namespace UpdateTool
 
         #region Events
 
-        #region Download Evenst
+        #region Download Events
 
         /// <summary>
         /// Starts a firmware update. It needs a parsed local file for the disk source or a selected
@@ -590,8 +590,8 @@ namespace UpdateTool
         /// </summary>
         private void _buttonDeveloperExtension_Click(object sender, EventArgs e)
         {
-            var testExtension = new DeveloperExtension();
-            testExtension.Show();
+            var developerExtension = new DeveloperExtension();
+            developerExtension.Show();
         }
 
         /// <summary>
@@ -1495,7 +1495,7 @@ namespace UpdateTool
         /// Fixes the window size by removing the resize border, the maximize and minimize boxes and
         /// the status strip grip.
         /// </summary>
-        private void SetForm1Style()
+        private void SetFormStyle()
         {
             FormBorderStyle = FormBorderStyle.FixedSingle;
             MaximizeBox = false;
@@ -1564,13 +1564,13 @@ namespace UpdateTool
 
             // The position is in the port panel's coordinates, to the right of the Connect button,
             // which ends at x 156.
-            int xPost = 175;
-            int yPosT = 25;
+            int xPos = 175;
+            int yPos = 25;
 
             int circleHeight = 15;
             int circleWidth = 15;
 
-            Rectangle rec = new Rectangle(xPost, yPosT, circleWidth, circleHeight); 
+            Rectangle rec = new Rectangle(xPos, yPos, circleWidth, circleHeight); 
 
             // The dot is drawn on the port panel through CreateGraphics rather than on
             // pe.Graphics, and the Graphics object is disposed after the fill.
