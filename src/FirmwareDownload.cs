@@ -149,7 +149,7 @@ namespace UpdateTool
                     // Calc progress
                     //
                     numberOfPackets += 1;
-                    progressFilter += 100 / (double)(_motorolaHexList.Count / ((double)(1024) / (double)motorolaHex.Serialize().Length));
+                    progressFilter += 100 / (_motorolaHexList.Count / ((double)1024 / motorolaHex.Serialize().Length));
                     bw.ReportProgress((int)progressFilter);
                 }
                 else
@@ -176,7 +176,7 @@ namespace UpdateTool
             Array.Copy(buffer, 0, lastPacket, 0, sendedLengthBuffer);
             CommunicationManager.WriteReadData(lastPacket, lastPacketLength);
             numberOfPackets += 1;
-            progressFilter += 100 / (double)(_motorolaHexList.Count / ((double)(1024) / (double)lastPacket.Length));
+            progressFilter += 100 / (_motorolaHexList.Count / ((double)1024 / lastPacket.Length));
             bw.ReportProgress((int)progressFilter);
 
 
@@ -229,7 +229,7 @@ namespace UpdateTool
 
                     uint uInt32Checksum = CalcChecksum(record.Substring(12, dataLength));
 
-                    MotorolaHex motorolaHexTemp = new MotorolaHex(sign, recordTypeText, recordTypeHex, address, data, checksum, carretReturn, uInt32Checksum, Convert.ToUInt32((data.Length / 2)));
+                    MotorolaHex motorolaHexTemp = new MotorolaHex(sign, recordTypeText, recordTypeHex, address, data, checksum, carretReturn, uInt32Checksum, Convert.ToUInt32(data.Length / 2));
                     _motorolaHexList.Add(motorolaHexTemp);
                 }
                 else if (recordTypeText[0] == 55) // case 7 -> end of Motorola hex s-record

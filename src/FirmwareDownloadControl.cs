@@ -160,7 +160,7 @@ namespace UpdateTool
 
             try
             {
-                return (GetDirectoryInformation(ftpSetting.Path, ftpSetting.User, ftpSetting.Password));
+                return GetDirectoryInformation(ftpSetting.Path, ftpSetting.User, ftpSetting.Password);
             }
             catch (Exception ex)
             {
@@ -181,7 +181,7 @@ namespace UpdateTool
                 request.UsePassive = true;
                 request.UseBinary = true;
                 request.KeepAlive = false;
-                request.Timeout = (5000);
+                request.Timeout = 5000;
                 request.Proxy = null;
                 string[] files = null;
                 using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())

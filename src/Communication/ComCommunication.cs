@@ -443,7 +443,7 @@ namespace UpdateTool.Communication
       for (int i = 0; i < msg.Length; i += 2)
         //convert each set of 2 characters to a byte
         //and add to the array
-        comBuffer[i / 2] = (byte)Convert.ToByte(msg.Substring(i, 2), 16);
+        comBuffer[i / 2] = Convert.ToByte(msg.Substring(i, 2), 16);
       //return the array
       return comBuffer;
     }

@@ -219,8 +219,8 @@ namespace UpdateTool.Communication
             {
                 FileLogger.LogErrorMessageToFile(string.Format(CultureInfo.InvariantCulture,
                     "INFO: {0}. BLV ended in timeout",_blvCounter));
-                // Six is the number of entries in baudrate, so every rate is tried once.
-                if (_blvCounter < 6)
+                // Every rate in baudrate is tried once.
+                if (_blvCounter < baudrate.Length)
                 {
                     SendBLVTrialAndError();
                     return;

@@ -69,16 +69,13 @@ namespace UpdateTool.Communication
         /// </summary>
         public int ReadNrParamLines()
         {
-            string answer = string.Empty;
-            int nrParamLines = 0;
             ComCommunication.WriteData(SO);
-            answer = ComCommunication.ReadParameterData();
+            string answer = ComCommunication.ReadParameterData();
             if (answer.Length != 4 || !answer.EndsWith("\n"))
             {
                 throw new CommunicationException("Communication error");
             }
-            nrParamLines = Convert.ToInt32(answer);
-            return nrParamLines;
+            return Convert.ToInt32(answer);
         }
 
         /// <summary>
